@@ -60,7 +60,7 @@ public partial class OperatorEvaluator
 				return unsigned ? (long)(uint)intValue : intValue;
 
 			case TypeCode.UInt64:
-				return unsigned ? (uint)intValue : checked((uint)intValue);
+				return unsigned ? (ulong)(uint)intValue : checked((ulong)intValue);
 
 			case TypeCode.Double:
 				// With unsigned, -1 converts to 4294967295.0 instead of -1.0.
