@@ -247,6 +247,9 @@ public partial class OperatorEvaluator
 			case TypeCode.Int32:
 				return checked( ( int )doubleValue );
 
+			case TypeCode.Int64:
+				return checked( ( long )doubleValue );
+
 			case TypeCode.Byte:
 				return checked( ( byte )doubleValue );
 
@@ -258,6 +261,9 @@ public partial class OperatorEvaluator
 
 			case TypeCode.UInt64:
 				return checked( ( ulong )doubleValue );
+
+			case TypeCode.Double:
+				return doubleValue;
 			}
 
 			throw new ArgumentException();

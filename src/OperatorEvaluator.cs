@@ -407,6 +407,9 @@ public partial class OperatorEvaluator
 			case TypeCode.Int32:
 				return checked( ( int )floatValue );
 
+			case TypeCode.Int64:
+				return checked( ( long )floatValue );
+
 			case TypeCode.Byte:
 				return checked( ( byte )floatValue );
 
@@ -418,6 +421,9 @@ public partial class OperatorEvaluator
 
 			case TypeCode.UInt64:
 				return checked( ( ulong )floatValue );
+
+			case TypeCode.Double:
+				return ( double )floatValue;
 			}
 
 			throw new ArgumentException();

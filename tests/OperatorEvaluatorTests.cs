@@ -76,6 +76,10 @@ public class OperatorEvaluatorTests
 		Assert.Equal( 300L, OperatorEvaluator.CreateOperand( 300L ).ConvertTo( typeof( long ), false ) );
 		Assert.Equal( 3, OperatorEvaluator.CreateOperand( 3.7f ).ConvertTo( typeof( int ), false ) );
 		Assert.Equal( ( short )-3, OperatorEvaluator.CreateOperand( -3.7 ).ConvertTo( typeof( short ), false ) );
+		Assert.Equal( 3L, OperatorEvaluator.CreateOperand( 3.7f ).ConvertTo( typeof( long ), false ) );
+		Assert.Equal( 2.5, OperatorEvaluator.CreateOperand( 2.5f ).ConvertTo( typeof( double ), false ) );
+		Assert.Equal( -3L, OperatorEvaluator.CreateOperand( -3.7 ).ConvertTo( typeof( long ), false ) );
+		Assert.Equal( 2.5, OperatorEvaluator.CreateOperand( 2.5 ).ConvertTo( typeof( double ), false ) );
 	}
 
 	[Fact]
@@ -88,7 +92,7 @@ public class OperatorEvaluatorTests
 
 		Assert.Throws<ArgumentException>( () => OperatorEvaluator.CreateOperand( 1 ).ConvertTo( typeof( string ), false ) );
 		Assert.Throws<ArgumentException>( () => OperatorEvaluator.CreateOperand( 1L ).ConvertTo( typeof( decimal ), false ) );
-		Assert.Throws<ArgumentException>( () => OperatorEvaluator.CreateOperand( 1f ).ConvertTo( typeof( double ), false ) );
+		Assert.Throws<ArgumentException>( () => OperatorEvaluator.CreateOperand( 1f ).ConvertTo( typeof( float ), false ) );
 		Assert.Throws<ArgumentException>( () => OperatorEvaluator.CreateOperand( 1.0 ).ConvertTo( typeof( string ), false ) );
 	}
 
