@@ -189,7 +189,7 @@ public partial class OperatorEvaluator
 
 			// IntPtr(long) throws in a 32-bit process when the value is outside int range.
 			// Truncating to int first wraps 0x100000002 to 2.
-			return new IntPtr( ( long )( int )longValue );
+			return new IntPtr( ( int )longValue );
 		}
 
 		public override UIntPtr ToUIntPtr()
@@ -197,7 +197,7 @@ public partial class OperatorEvaluator
 			if (UIntPtr.Size == 4)
 			{
 				// Dropping to 32 bits first keeps UIntPtr from throwing in a 32-bit process.
-				return new UIntPtr( ( ulong )( uint )longValue );
+				return new UIntPtr( ( uint )longValue );
 			}
 
 			return new UIntPtr( ( ulong )longValue );
@@ -327,7 +327,7 @@ public partial class OperatorEvaluator
 
 		public override char ToChar()
 		{
-			return (char)(ushort)floatValue;
+			return (char)floatValue;
 		}
 
 		public override byte ToByte()
@@ -367,7 +367,7 @@ public partial class OperatorEvaluator
 				return new IntPtr( ( long )floatValue );
 			}
 
-			return new IntPtr( ( long )( int )floatValue );
+			return new IntPtr( ( int )floatValue );
 		}
 
 		public override UIntPtr ToUIntPtr()
@@ -377,7 +377,7 @@ public partial class OperatorEvaluator
 				return new UIntPtr( ( ulong )floatValue );
 			}
 
-			return new UIntPtr( ( ulong )( uint )floatValue );
+			return new UIntPtr( ( uint )floatValue );
 		}
 
 		public override object ConvertTo(Type type, bool unsigned)
@@ -496,7 +496,7 @@ public partial class OperatorEvaluator
 
 		public override char ToChar()
 		{
-			return (char)(ushort)doubleValue;
+			return (char)doubleValue;
 		}
 
 		public override byte ToByte()
@@ -536,7 +536,7 @@ public partial class OperatorEvaluator
 				return new IntPtr( ( long )doubleValue );
 			}
 
-			return new IntPtr( ( long )( int )doubleValue );
+			return new IntPtr( ( int )doubleValue );
 		}
 
 		public override UIntPtr ToUIntPtr()
@@ -546,7 +546,7 @@ public partial class OperatorEvaluator
 				return new UIntPtr( ( ulong )doubleValue );
 			}
 
-			return new UIntPtr( ( ulong )( uint )doubleValue );
+			return new UIntPtr( ( uint )doubleValue );
 		}
 	}
 }
